@@ -5860,16 +5860,16 @@ namespace mirilio
 
             if (is_allow_jumpjump)
             {
-                DxLibDLL.DX.DrawExtendGraph(65, 5, 95, 35, item_graph_info_array[(int)Definition.IdItem.food2].graph_array[0], TRUE);
+                DxLibDLL.DX.DrawExtendGraph(65, 5, 95, 35, item_graph_info_array[(int)Definition.IdItem.banana].graph_array[0], TRUE);
             }
             if (is_allow_guard)
             {
-                DxLibDLL.DX.DrawExtendGraph(115, 5, 145, 35, item_graph_info_array[(int)Definition.IdItem.food9].graph_array[0], TRUE);
+                DxLibDLL.DX.DrawExtendGraph(115, 5, 145, 35, item_graph_info_array[(int)Definition.IdItem.tree].graph_array[0], TRUE);
             }
 
             if (is_allow_big)
             {
-                DxLibDLL.DX.DrawExtendGraph(165, 0, 195, 40, item_graph_info_array[(int)Definition.IdItem.food5].graph_array[0], TRUE);
+                DxLibDLL.DX.DrawExtendGraph(165, 0, 195, 40, item_graph_info_array[(int)Definition.IdItem.gakki].graph_array[0], TRUE);
             }
 
             int gauge_min = 86;

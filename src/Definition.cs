@@ -706,7 +706,10 @@ namespace mirilio
             door,
 
             //サウンドの数
-            length
+            length,
+
+            //BGMの音量の見出し（ファイルなし）
+            length_bgm_rate
         }
 
         /// <summary>
@@ -715,34 +718,78 @@ namespace mirilio
         public enum IdUIGraph
         {
             //キャラクターのHP背景
-            hp_base,
+            life_frame,
 
             //キャラクターのYP背景
-            yp_base,
+            life_num_frame,
 
             //HP表示用のグレー
-            hp_gray,
+            life_base,
 
             //HP表示用の赤
-            hp_red,
+            life_add,
 
             //HP表示用の黄
-            hp_yellow,
+            life_jumpjump,
 
             //HP表示用の緑
-            hp_green,
+            life_guard,
 
             //YP表示用の赤
-            yp_red,
+            life_num_yubi_no,
 
             //YP表示用の緑
-            yp_green,
+            life_num_yubi,
 
             //YP表示用の数字
-            yp_suji,
+            life_num1_0,
 
             //ピンチキャラクターのHP背景
-            hp_base_dark
+            life_frame_boss
+        }
+
+        /// <summary>
+        /// メニューの画像の種類
+        /// </summary>
+        public enum IdMenuGraph
+        {
+            start,
+            continue_0,
+            exit,
+            pause_0,
+            pause_1
+        }
+
+        /// <summary>
+        /// クリア画面の画像の種類
+        /// </summary>
+        public enum IdClearGraph
+        {
+            clear,
+            clear_noerr,
+            clear_help,
+            clear_gameover,
+            clear_time
+        }
+
+        /// <summary>
+        /// ロード画面の画像の種類
+        /// </summary>
+        public enum IdLoadScreenGraph
+        {
+            moji,
+            master_0,
+            master_1
+        }
+
+        /// <summary>
+        /// effect_gogo.txtの行。RunCharaが番号で読む2～8と13～16は使わない
+        /// </summary>
+        public enum IdEffectMapGraph
+        {
+            shadow,
+            ball_mini,
+            kemuri = 9
         }
 
         /// <summary>
