@@ -4032,6 +4032,7 @@ namespace mirilio
                                 is_next_map = true;
 
                                 help_counter = help_counter_save;
+                                help_counter_pre = help_counter_save;
                                 gameover_counter++;
                                 play_frame_counter = play_frame_counter_save;
 
