@@ -211,16 +211,23 @@ namespace Game.Tests
 
     public class BossOneJob
     {
+        /// <summary>The boss fight's music, the win, then the drop taken with its hint; returns the pickup frame.</summary>
+        internal static int WonAndDropTaken(GameRun run, string hint)
+        {
+            int battle = run.FirstSound("battle.wav");
+            int won = run.FirstSound("action.wav", battle);
+            int drop = run.FirstSound("item_get.wav", won);
+            Assert.True(battle > 0 && won > 0 && drop > 0);
+            Assert.True(run.FirstDrawing(hint, drop) >= drop);
+            return drop;
+        }
+
         [Fact]
         public void Event10FightThenTheBananaGivesDoubleJumpAndStageTwoSaves()
         {
             GameRun run = GameRun.Play("boss1.txt", GameRun.Checkpoint(1, 93, 11, yubi: 40));
 
-            int battle = run.FirstSound("battle.wav");
-            int won = run.FirstSound("action.wav", battle);
-            int banana = run.FirstSound("item_get.wav", won);
-            Assert.True(battle > 0 && won > 0 && banana > 0);
-            Assert.True(run.FirstDrawing("shiji_5.png", banana) >= banana);
+            int banana = WonAndDropTaken(run, "shiji_5.png");
             Assert.True(run.FirstSound("jump1.wav", banana) > 0);
             Assert.Equal(2, run.Saved.Stage);
         }
@@ -233,11 +240,7 @@ namespace Game.Tests
         {
             GameRun run = GameRun.Play("boss2.txt", GameRun.Checkpoint(2, 150, 6, yubi: 40));
 
-            int battle = run.FirstSound("battle.wav");
-            int won = run.FirstSound("action.wav", battle);
-            int tree = run.FirstSound("item_get.wav", won);
-            Assert.True(battle > 0 && won > 0 && tree > 0);
-            Assert.True(run.FirstDrawing("shiji_6.png", tree) >= tree);
+            int tree = BossOneJob.WonAndDropTaken(run, "shiji_6.png");
             Assert.True(run.FirstDrawing("korosan_tree", tree) > 0);
             Assert.True(run.FirstDrawing("wall_bi_m.png", tree) > 0);
             Assert.Equal(3, run.Saved.Stage);
