@@ -32,9 +32,7 @@ namespace DxLibDLL
             public VECTOR pos;
             public VECTOR norm;
             public COLOR_U8 dif;
-            public COLOR_U8 spc;
             public float u, v;
-            public float su, sv;
         }
 
         public struct MATRIX
