@@ -290,8 +290,10 @@ namespace DxLibDLL
             return 0;
         }
 
-        // Keys and pad from the script on standard input
-        static readonly HashSet<string> held = new HashSet<string>();
+        // Keys and pad from the script on standard input, resolved once per script line
+        static readonly HashSet<int> held_keys = new HashSet<int>();
+        static int held_pad;
+        static bool held_close;
         static int held_frames;
         static bool is_pad;
         static int frame;
@@ -305,12 +307,27 @@ namespace DxLibDLL
                 string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
                 if (words.Length == 0) continue;
                 held_frames = int.Parse(words[0]);
-                held.Clear();
+                held_keys.Clear();
+                held_pad = 0;
+                held_close = false;
                 for (int i = 1; i < words.Length; i++)
                 {
-                    if (words[i] != "CLOSE" && typeof(DX).GetField(words[i]) == null) throw new ArgumentException("unknown key " + words[i]);
-                    held.Add(words[i]);
-                    is_pad |= words[i].StartsWith("PAD_INPUT_");
+                    if (words[i] == "CLOSE")
+                    {
+                        held_close = true;
+                        continue;
+                    }
+                    var field = typeof(DX).GetField(words[i]);
+                    if (field == null) throw new ArgumentException("unknown key " + words[i]);
+                    if (words[i].StartsWith("PAD_INPUT_"))
+                    {
+                        held_pad |= (int)field.GetValue(null);
+                        is_pad = true;
+                    }
+                    else if (words[i].StartsWith("KEY_INPUT_"))
+                    {
+                        held_keys.Add((int)field.GetValue(null));
+                    }
                 }
             }
             held_frames--;
@@ -318,29 +335,10 @@ namespace DxLibDLL
             return 0;
         }
 
-        static bool IsHeld(string prefix, int code)
-        {
-            foreach (string name in held)
-            {
-                if (name.StartsWith(prefix) && (int)typeof(DX).GetField(name).GetValue(null) == code) return true;
-            }
-            return false;
-        }
-
-        public static int CheckHitKey(int code) => IsHeld("KEY_INPUT_", code) ? 1 : 0;
+        public static int CheckHitKey(int code) => held_keys.Contains(code) ? 1 : 0;
         public static int GetJoypadNum() => is_pad ? 1 : 0;
-
-        public static int GetJoypadInputState(int pad)
-        {
-            int bits = 0;
-            foreach (string name in held)
-            {
-                if (name.StartsWith("PAD_INPUT_")) bits |= (int)typeof(DX).GetField(name).GetValue(null);
-            }
-            return bits;
-        }
-
-        public static int GetWindowUserCloseFlag(int state_reset_flag = FALSE) => held.Contains("CLOSE") ? TRUE : FALSE;
+        public static int GetJoypadInputState(int pad) => held_pad;
+        public static int GetWindowUserCloseFlag(int state_reset_flag = FALSE) => held_close ? TRUE : FALSE;
 
         public static int WaitTimer(int ms)
         {
