@@ -584,8 +584,8 @@ namespace mirilio
 				circle1Distance.x = Math.Abs(circle1Distance.x);
 				circle1Distance.y = Math.Abs(circle1Distance.y);
 
-				bool isDetectTrueX = circle1Distance.x <= this_width * 0.5f + (target.detect_right - target.detect_left) / 2;
-				bool isDetectTrueY = circle1Distance.y <= this_height * 0.5f + (target.detect_top - target.detect_bottom) / 2;
+				bool isDetectTrueX = circle1Distance.x <= this_width + (target.detect_right - target.detect_left) / 2;
+				bool isDetectTrueY = circle1Distance.y <= this_height + (target.detect_top - target.detect_bottom) / 2;
 
 				if (isDetectTrueX && isDetectTrueY){
 					return true;

@@ -161,6 +161,15 @@ namespace Game.Tests
             Assert.Equal(6, save.Yubi);
             Assert.Equal(30 + 12, save.Life);
         }
+
+        [Fact]
+        public void AYubiWhoseBoxJustTouchesThePlayersIsTaken()
+        {
+            // Standing still left of the yubi at x 145.5: the two boxes overlap by 0.05.
+            GameRun run = GameRun.Play("stand.txt", GameRun.Checkpoint(2, 144.35f, 6, yubi: 0));
+
+            Assert.Equal(1, run.SoundCount("item_yubi.wav"));
+        }
     }
 
     public class GameOverJob

@@ -19,12 +19,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DetectSimpleReachesAQuarterOfItsOwnWidthAndHalfOfTheTargets()
+        public void DetectSimpleHitsBoxesThatOverlapNearTheirEdges()
         {
             Chara item = NewChara(0, 0);
 
-            Assert.True(item.DetectSimple(NewChara(0.4f, 0)));
-            Assert.False(item.DetectSimple(NewChara(0.5f, 0)));
+            Assert.True(item.DetectSimple(NewChara(0.55f, 0)));
+            Assert.True(item.DetectSimple(NewChara(0, 1.4f)));
+            Assert.False(item.DetectSimple(NewChara(0.65f, 0)));
         }
     }
 
