@@ -320,7 +320,7 @@ namespace mirilio
 			}
 			vertex_array = new DX.VERTEX3D[draw_vertex_number];
 			vertex_pos_array = new DX.VECTOR[draw_vertex_number];
-			pos_detect_array = new DX.VECTOR[draw_vertex_number];
+			pos_detect_array = new DX.VECTOR[4];
 			uv_array = new float[draw_vertex_number, 2];
 			// vertex_array must already exist here, because RefreshUV writes u and v straight into
 			// it.
@@ -522,16 +522,17 @@ namespace mirilio
 					// shifted back. This gives pos + R(v − half) + half.
 					vertex_array[i].pos = DX.VAdd(pos, DX.VTransform(DX.VSub(this.vertex_pos_array[i], this.size_half), rotate_matrix));
 					vertex_array[i].pos = DX.VAdd(vertex_array[i].pos, this.size_half);
-					// Detect points follow _pos without the anchor offset or rotation, so
-					// collision boxes never rotate.
-					pos_detect_array[i] = DX.VAdd(_pos, DX.VGet(graph_info.pos_detect_array[i].x * size_rate.x, graph_info.pos_detect_array[i].y * size_rate.y, 0));
 				}
 			}
 			else{
 				for (int i = 0; i < vertex_array.Length; i++){
 					vertex_array[i].pos = DX.VAdd(pos, this.vertex_pos_array[i]);
-					pos_detect_array[i] = DX.VAdd(_pos, DX.VGet(graph_info.pos_detect_array[i].x * size_rate.x, graph_info.pos_detect_array[i].y * size_rate.y, 0));
 				}
+			}
+			// Detect points follow _pos without the anchor offset or rotation, so collision boxes
+			// never rotate. All four corners are kept, also for a three-vertex sloped front.
+			for (int i = 0; i < pos_detect_array.Length; i++){
+				pos_detect_array[i] = DX.VAdd(_pos, DX.VGet(graph_info.pos_detect_array[i].x * size_rate.x, graph_info.pos_detect_array[i].y * size_rate.y, 0));
 			}
 			// Both centres are scaled by size_rate.x only.
 			pos_center = DX.VAdd(this.pos, DX.VScale(graph_info.size_detect_half, size_rate.x));
