@@ -575,6 +575,9 @@ namespace mirilio
         {
             foreach (Block block in block_list)
             {
+                // Refreshed every frame, so a block that stands still this frame moves its riders
+                // by nothing.
+                block.pos_pre = block.pos;
                 switch (block.id_move_pattern)
                 {
                     case 1:

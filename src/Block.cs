@@ -88,7 +88,7 @@ namespace mirilio
                 return pos.z;
             }
         }
-        private DX.VECTOR pos_pre;
+        public DX.VECTOR pos_pre;
         private DX.VECTOR pos_center;
 
         // 上面のインデックス
