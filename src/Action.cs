@@ -6419,7 +6419,7 @@ namespace mirilio
                     particle.size = VGet(wk2, wk2, 0.0f);
                     particle.auto_exist_frame_max = GetRand(120) + 1.0f * 60;
                     particle.auto_exist_frame = 0;
-                    particle.auto_speed.x = (GetRand(10) + 10) / 10000.0f;
+                    particle.auto_speed.y = (GetRand(10) + 10) / 10000.0f;
                 }
                 // The particle's life is mapped onto 0..3. It fades in over the first sixth of its
                 // life, stays full, and fades out over the last third. alpha_rate peaks at 0.5.
