@@ -988,7 +988,7 @@ namespace mirilio
                         expand_left = shadow_left - shadow.detect_left;
                         // Cuts off the part that overhangs the left edge and moves the texture
                         // start so the visible part stays in place.
-                        shadow.size = DX.VGet(shadow.size.x - expand_left * 1.75f, shadow.size.y, shadow.size.z);
+                        shadow.size = DX.VGet(shadow.size.x - expand_left, shadow.size.y, shadow.size.z);
                         shadow.pos = DX.VGet(shadow.x + expand_left, shadow.y, shadow.z);
                         shadow.u_start = expand_left / size_shadow.x;
                     }
