@@ -346,11 +346,11 @@ namespace mirilio
 			case Definition.IdSurface.left:
 			case Definition.IdSurface.right:
 				if (id_surface == Definition.IdSurface.left){
-					normal = DX.VGet(0, 0, -1);
+					normal = DX.VGet(-1, 0, 0);
 					color = DX.GetColorU8(150, 150, 150, 255);
 				}
 				else{//right
-					normal = DX.VGet(0, 0, 1);
+					normal = DX.VGet(1, 0, 0);
 					color = DX.GetColorU8(125, 125, 125, 255);
 				}
 				break;
