@@ -349,6 +349,7 @@ namespace DxLibDLL
         // The screen: drawing records the images for the trace.
         static readonly List<string> drawn = new List<string>();
         static readonly List<string> started = new List<string>();
+        static readonly string trace = Environment.GetEnvironmentVariable("DXLIB_TRACE");
 
         static int Draw(int handle)
         {
@@ -360,7 +361,6 @@ namespace DxLibDLL
 
         public static int ScreenFlip()
         {
-            string trace = Environment.GetEnvironmentVariable("DXLIB_TRACE");
             if (!string.IsNullOrEmpty(trace))
             {
                 File.AppendAllText(trace, frame + " " + string.Join(" ", drawn) + " | " + string.Join(" ", started) + "\n");
